@@ -111,7 +111,7 @@ public class PlayerHealth : MonoBehaviour
             {
                 GameManager.Instance.SavedHealth = maxHealth;
                 GameManager.Instance.ResetSavedHealth();
-                GameManager.Instance.HasFlashlight = false;
+                GameManager.Instance.hasFlashlight = false;
                 GameManager.Instance.FlashlightOn = false;
                 GameManager.Instance.Battery = 100f;
 
