@@ -36,15 +36,15 @@ public class Flashlight : MonoBehaviour
 
     private void Update()
     {
-        // An empty battery keeps the light off.
         if (Input.GetKeyDown(KeyCode.F))
-            _isOn = !_isOn && batteryPercentage > 0f;
+            _isOn = !_isOn;
 
         if (_isOn)
         {
             // deltaTime is 0 while paused, so the battery only drains during play.
             batteryPercentage = Mathf.Clamp(batteryPercentage - drainPerSecond * Time.deltaTime, 0f, 100f);
 
+            // An empty battery switches the light straight back off.
             if (batteryPercentage <= 0f)
                 _isOn = false;
         }
