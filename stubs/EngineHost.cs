@@ -74,10 +74,9 @@ namespace UnityEngine
         /// </summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects)
-                go.destroyed = true;
+            foreach (GameObject go in objects.ToArray())
+                DestroyNow(go);
 
-            objects.Clear();
             pendingDestroys.Clear();
             coroutines.Clear();
             SceneManager.pendingScene = null;
