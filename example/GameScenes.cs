@@ -145,6 +145,8 @@ public static class GameScenes
         GameObject blackScreen = Make("BlackScreen");
         AudioSource music = Make("MainMusic").AddComponent<AudioSource>();
         music.clip = Clip("music");
+
+        // Playing from the start, as a source set to play on awake does.
         music.Play();
 
         foreach ((string name, float x, CrystalStatues.StatueType type) in new[]

@@ -172,7 +172,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag => gameObject.tag;
 
         public T GetComponent<T>() where T : Component
         {
