@@ -101,7 +101,8 @@ namespace UnityEngine
 
             foreach (MonoBehaviour behaviour in LiveBehaviours())
             {
-                if (!behaviour.started)
+                // An earlier Start may have deactivated this one's object.
+                if (!behaviour.started && behaviour.gameObject.activeInHierarchy)
                 {
                     behaviour.started = true;
                     SendTo(behaviour, "Start", null);
