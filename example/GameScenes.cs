@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class GameScenes
 {
-    public const int GroundLayer = 6;
+    private const int GroundLayer = 6;
 
     public static void Register()
     {
