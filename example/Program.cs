@@ -24,7 +24,6 @@ public static class Program
     public static void Main()
     {
         Start();
-        EngineHost.RunFrame();
         Console.WriteLine(Status());
 
         string line;
@@ -44,6 +43,9 @@ public static class Program
         EngineHost.Reset();
         GameScenes.Register();
         SceneManager.LoadScene("titlescreen");
+
+        // The load takes effect at the end of the first frame; the scene's own first frame follows.
+        EngineHost.RunFrame();
         EngineHost.RunFrame();
     }
 
