@@ -56,7 +56,9 @@ public class FlashlightTests
     public void FKeySwitchesTheLightWhichDrainsAndTheStateCarriesBetweenScenes()
     {
         Play.Level();
-        Play.PutAt("Flashlight");
+
+        // The hand's Flashlight starts on the frame after the pickup.
+        Play.PutAt("Flashlight", 3);
         Assert.False(LightOn);
 
         Play.Run("F");
