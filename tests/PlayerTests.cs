@@ -53,6 +53,14 @@ public class PlayerTests
         Play.Run("- 90");
         Assert.True(Play.Player.GetComponent<PlayerController>().isGrounded);
         Assert.Equal(1, Play.Sounds("land"));
+
+        // Taking off on a frame with no physics step: the next frame the ground box still
+        // overlaps the floor, which is no landing.
+        EngineHost.SetKeys(new[] { KeyCode.W });
+        EngineHost.RunFrame(0.001f);
+        EngineHost.RunFrame(0.001f);
+        Assert.True(Body.linearVelocity.y > 10f);
+        Assert.Equal(1, Play.Sounds("land"));
     }
 
     [Fact]

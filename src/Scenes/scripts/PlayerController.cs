@@ -303,7 +303,9 @@ namespace Scenes.scripts
         {
             if (!_wasGrounded && isGrounded)
             {
-                float fallSpeed = Mathf.Abs(_lastYVelocity);
+                // Only downward speed counts: the frame after a jump the ground box may still
+                // overlap the floor while the body rises.
+                float fallSpeed = -_lastYVelocity;
 
                 if (fallSpeed > fallSoundVelocityThreshold)
                 {
