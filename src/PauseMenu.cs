@@ -18,7 +18,7 @@ public class PauseMenu : MonoBehaviour
     void Start()
     {
         // Start goes through ResumeGame so every scene load begins unpaused, with timeScale 1 and
-        // the panel hidden. This also plays the click sound once on load.
+        // the panel hidden. Nothing is paused then, so no click sound plays.
         ResumeGame();
     }
 
@@ -26,7 +26,9 @@ public class PauseMenu : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            PlayButtonSound();
+            // ResumeGame plays its own click.
+            if (!isPaused)
+                PlayButtonSound();
 
             if (isPaused)
                 ResumeGame();
@@ -49,7 +51,8 @@ public class PauseMenu : MonoBehaviour
 
     public void ResumeGame()
     {
-        PlayButtonSound();
+        if (isPaused)
+            PlayButtonSound();
 
         isPaused = false;
 
