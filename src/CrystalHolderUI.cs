@@ -58,16 +58,16 @@ public class CrystalHolderUI : MonoBehaviour
         // gaining it again would sparkle again.
         if (currentSharp && !_previousSharp)
         {
-            // StopCoroutine by name only matches coroutines started by name; these are started
-            // from the IEnumerator.
+            // Started by name, as StopCoroutine by name only matches those, so an older sparkle
+            // still playing cannot turn this one off early.
             StopCoroutine(nameof(PlaySharpSparkle));
-            StartCoroutine(PlaySharpSparkle());
+            StartCoroutine(nameof(PlaySharpSparkle));
         }
 
         if (currentRound && !_previousRound)
         {
             StopCoroutine(nameof(PlayRoundSparkle));
-            StartCoroutine(PlayRoundSparkle());
+            StartCoroutine(nameof(PlayRoundSparkle));
         }
 
         // Reapplied every frame, so this picks up any change to the flags, including resets.

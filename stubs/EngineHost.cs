@@ -14,6 +14,7 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public IEnumerator routine;
+            public string methodName;
             public float resumeAt;
             public int lastFrame;
         }
@@ -123,9 +124,9 @@ namespace UnityEngine
             Input.heldBefore = new HashSet<KeyCode>(Input.held);
         }
 
-        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName = null)
         {
-            Coroutine coroutine = new Coroutine { owner = owner, routine = routine };
+            Coroutine coroutine = new Coroutine { owner = owner, routine = routine, methodName = methodName };
             coroutines.Add(coroutine);
             Step(coroutine);
         }

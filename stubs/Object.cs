@@ -2,6 +2,7 @@
 // src/. Only the members that the scripts call are here; EngineHost runs them.
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -204,11 +205,20 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Stops only coroutines that were started by name. Nothing here starts one by name, so
-        /// this stops none, as the engine does for coroutines started from an IEnumerator.
+        /// Starts the method of that name on this object, private ones included.
+        /// </summary>
+        public void StartCoroutine(string methodName)
+        {
+            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            EngineHost.StartCoroutine(this, (IEnumerator)method.Invoke(this, null), methodName);
+        }
+
+        /// <summary>
+        /// Stops only coroutines that were started by name.
         /// </summary>
         public void StopCoroutine(string methodName)
         {
+            EngineHost.coroutines.RemoveAll(c => c.owner == this && c.methodName == methodName);
         }
 
         public void StopAllCoroutines()
