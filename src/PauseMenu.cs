@@ -27,13 +27,15 @@ public class PauseMenu : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             // ResumeGame plays its own click.
-            if (!isPaused)
-                PlayButtonSound();
-
             if (isPaused)
+            {
                 ResumeGame();
+            }
             else
+            {
+                PlayButtonSound();
                 ShowPauseMenu();
+            }
         }
     }
 
