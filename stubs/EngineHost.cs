@@ -169,7 +169,7 @@ namespace UnityEngine
             }
         }
 
-        private static void SendTo(MonoBehaviour behaviour, string methodName, object argument)
+        internal static object SendTo(MonoBehaviour behaviour, string methodName, object argument)
         {
             Type type = behaviour.GetType();
 
@@ -179,8 +179,7 @@ namespace UnityEngine
                 _methods[(type, methodName)] = method;
             }
 
-            if (method != null)
-                method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { argument });
+            return method?.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { argument });
         }
 
         private static List<MonoBehaviour> LiveBehaviours()

@@ -2,7 +2,6 @@
 // src/. Only the members that the scripts call are here; EngineHost runs them.
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -209,8 +208,7 @@ namespace UnityEngine
         /// </summary>
         public void StartCoroutine(string methodName)
         {
-            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            EngineHost.StartCoroutine(this, (IEnumerator)method.Invoke(this, null), methodName);
+            EngineHost.StartCoroutine(this, (IEnumerator)EngineHost.SendTo(this, methodName, null), methodName);
         }
 
         /// <summary>
