@@ -94,7 +94,7 @@ public class CrystalHolderTutorialUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Panel step handlers are public with no callers here, presumably hooked up to UI buttons.
+    /// Panel step handlers, called by the tutorial panels' UI buttons.
     /// </summary>
     public void ShowHolderPanel2()
     {
